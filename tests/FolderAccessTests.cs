@@ -85,5 +85,17 @@ namespace folderAssemblyAccess.Tests
             Assert.Equal(new[] { Desktop }, Files());
             Assert.Equal("ini", File.ReadAllText(Desktop));
         }
+
+        [Fact]
+        public void Lock_WithDesktopIniPresent_ChangesNothing()
+        {
+            File.WriteAllText(Desktop, "ini");
+            File.WriteAllText(Desktop1, "ini1");
+
+            Click("bn_lock");
+
+            Assert.Equal("ini", File.ReadAllText(Desktop));
+            Assert.Equal("ini1", File.ReadAllText(Desktop1));
+        }
     }
 }
