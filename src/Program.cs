@@ -12,7 +12,6 @@ namespace folderAssemblyAccess
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new FolderAccess());
         }
     }
